@@ -1,0 +1,19 @@
+using UnityEngine;
+using System.Net;
+
+/// <summary>
+/// Holds one web request, its response and any error text; all three start null.
+/// </summary>
+public class RequestState
+{
+    public WebRequest webRequest;
+    public WebResponse webResponse;
+    public string errorMessage;
+
+    public RequestState()
+    {
+        webRequest = null;
+        webResponse = null;
+        errorMessage = null;
+    }
+}
