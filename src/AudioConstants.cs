@@ -28,4 +28,14 @@ public class AudioConstants {
     public static int POSITIVE_END = 6;
     public static int KAYA_START = 3;
     public static int KAYA_END = 3;
+
+    public static int COUNTDOWN = 0;
+    public static int JUMP_SFX = 1;
+    public static int DOUBLE_JUMP_SFX = 2;
+    public static int RUNNING_LOOP = 3;
+    public static int BUTTON_PRESS = 4;
+    public static int LEVELUP_GEM_SFX = 5;
+    public static int STARS_SPREAD = 6;
+    public static int BOOST_SFX = 7;
+    public static int SHIELD_SFX = 8;
 }

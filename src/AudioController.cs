@@ -79,7 +79,7 @@ public class AudioController : MonoBehaviour
         musicSource.GetComponent<AudioSource>().Play();
     }
 
-    public void PlaySFX(int sfxIdx, bool isLooping)
+    public void PlaySFX(int sfxIdx, bool isLooping = false)
     {
         if(!shouldPlaySFX)
         {
@@ -162,7 +162,7 @@ public class AudioController : MonoBehaviour
     /// <summary>
     /// voIdx 0 picks positive lines, 1 negative, any other value random; idx indexes that array.
     /// </summary>
-    public void PlayVoiceOver(int idx, int voIdx)
+    public void PlayVoiceOver(int idx, int voIdx = 0)
     {
         if(!shouldPlaySFX)
         {

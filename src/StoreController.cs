@@ -509,7 +509,7 @@ public class StoreController : MonoBehaviour
 	
 	/// <summary>
 	/// True hides the scene's own menu while the store is open, and false restores it. In the run
-	/// scene only the IDLE and END states have a panel to hide or show.
+	/// scene only the START and END states have a panel to hide or show.
 	/// </summary>
 	public void Enable(bool enable)
 	{
@@ -522,7 +522,7 @@ public class StoreController : MonoBehaviour
 			
 			if(Application.loadedLevelName == "GroundRunner")
 			{					
-				if(gameControllerScript.currentState == GameController.GameStates.IDLE)
+				if(gameControllerScript.currentState == GameController.GameStates.START)
 				{					
 					runInfoAnim.SetBool("showRuninfo", false);					
 				}
@@ -542,7 +542,7 @@ public class StoreController : MonoBehaviour
 		
 			if(Application.loadedLevelName == "GroundRunner")
 			{
-				if(gameControllerScript.currentState == GameController.GameStates.IDLE)
+				if(gameControllerScript.currentState == GameController.GameStates.START)
 				{
 					
 					runInfoAnim.SetBool("showRuninfo", true);
