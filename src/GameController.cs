@@ -910,6 +910,8 @@ public class GameController : MonoBehaviour {
 					DataHolder.Instance.currentRunScore = runScore;
 				
 				distSinceBGTransition += (platformMoveSpeed * mAmt * runMeterConversion);
+				if(distSinceBGTransition > minDistToBGTransition)
+					shouldGenerateTransPlatform = true;
 				
 				scoreText.text = runScore + " m";
 			}
@@ -1114,6 +1116,8 @@ public class GameController : MonoBehaviour {
 						theName  = "forest";
 						break;
 					}
+					lastGeneratedEnv = (lastGeneratedEnv == CurrentEnvironment.FOREST) ? CurrentEnvironment.DESERT : CurrentEnvironment.FOREST;
+					distSinceBGTransition = 0f;
 				}
 				
 				GameObject ng = Instantiate(selectedCourse.gameObject) as GameObject;
@@ -2097,6 +2101,7 @@ public class GameController : MonoBehaviour {
 		AddCoinsForEveryRun();
 		ShieldTutorial();
 		BoostTutorial();
+		ReEnableBoosts();
 		
 		if(DataHolder.Instance.isDoneShowingCoinRewardNoti)
 		{
