@@ -10,7 +10,7 @@ public class UISprite : MonoBehaviour
 	public float fillAmount = 1f;
 }
 
-// value is kept in 0..1; onChange gets the value on every set and once at the slider's Start.
+// value is kept in 0..1; onChange gets the value when a set changes it (like NGUI) and once at the slider's Start.
 public class UISlider : MonoBehaviour
 {
 	[SerializeField] float mValue;
@@ -18,7 +18,7 @@ public class UISlider : MonoBehaviour
 	public float value
 	{
 		get => mValue;
-		set { mValue = value < 0f ? 0f : value > 1f ? 1f : value; onChange?.Invoke(mValue); }
+		set { float v = value < 0f ? 0f : value > 1f ? 1f : value; if (v == mValue) return; mValue = v; onChange?.Invoke(v); }
 	}
 	void Start() => onChange?.Invoke(mValue);
 }

@@ -17,6 +17,8 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) => Engine.Clone(original);
 		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
+		public static T[] FindObjectsOfType<T>() where T : Component =>
+			Engine.objects.Where(g => g.inScene && g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
 		public static void Destroy(Object obj) { if (obj is not null) Engine.pendingDestroy.Add(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
