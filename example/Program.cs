@@ -12,6 +12,7 @@ public static class Program
 		PlayerPrefs.path = args.Length > 0 ? args[0] : "player.prefs";
 		Console.WriteLine(Host.Help + "\npromo codes given out: PROMO100, PROMO200");
 		Host.Start();
+		Engine.Run(1f);	// the boot scene hands over to the menu before the first command
 		var lines = new BlockingCollection<string>();
 		new Thread(() =>
 		{
