@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System;
+using System.Linq;
 
 public class Objectives : MonoBehaviour {
 
@@ -118,8 +119,11 @@ public class Objectives : MonoBehaviour {
 	/// EnableNthElements.
 	/// </summary>
 	public void FindGameObjects(){
+		GameObject[] earlier = checkMarkTempGameObj ?? new GameObject[0];
 		checkMarkTempGameObj = new GameObject[9];
 		FindObjectsGeneric(checkMarkTempGameObj, "CheckMark");
+		// Hidden check marks are not found again, so the earlier ones are kept (each slot keeps i % 3).
+		checkMarkTempGameObj = checkMarkTempGameObj.Concat(earlier).ToArray();
 	}
 
 	public void SetRunStatsScreen(){

@@ -17,7 +17,8 @@ public abstract class Play : IDisposable
 		PlayerPrefs.path = Path.GetTempFileName();
 		Saved();
 		Host.Start(0f);
-		Until(() => Application.loadedLevelName == "MainMenu" && DataHolder.Instance.isStartDone && Menu.mainMenuPanel.activeSelf);
+		Until(() => Application.loadedLevelName == "MainMenu" && Menu.levelDisplayText.text != "");
+		Engine.Step();
 	}
 
 	// Saved data the player starts with (PlayerPrefs before the boot scene loads).

@@ -84,24 +84,30 @@ namespace Servers
 				HttpListenerContext context;
 				try { context = listener.GetContext(); }
 				catch(Exception) { return; }
-				Dictionary<string, string> form = new Dictionary<string, string>();
-				foreach(string pair in new StreamReader(context.Request.InputStream).ReadToEnd().Split('&'))
-				{
-					string[] kv = pair.Split('=', 2);
-					form[WebUtility.UrlDecode(kv[0])] = kv.Length > 1 ? WebUtility.UrlDecode(kv[1]) : "";
-				}
-				string reply;
-				lock(this)
-					reply = Failing ? null : context.Request.Url.AbsolutePath == "/game" ? Game(form)
-						: context.Request.Url.AbsolutePath == "/telco" ? Telco(Field(form, "n"))
-						: context.Request.Url.AbsolutePath == "/promo" ? Promo(Field(form, "number"), Field(form, "code")) : null;
-				context.Response.StatusCode = reply != null ? 200 : Failing ? 500 : 404;
-				byte[] body = Encoding.UTF8.GetBytes(reply ?? "error");
-				context.Response.ContentType = "text/plain";
-				context.Response.ContentLength64 = body.Length;
-				context.Response.OutputStream.Write(body, 0, body.Length);
-				context.Response.Close();
+				try { Answer(context); }
+				catch(Exception) {}	// Stop closed the listener while this request was being answered
 			}
+		}
+
+		void Answer(HttpListenerContext context)
+		{
+			Dictionary<string, string> form = new Dictionary<string, string>();
+			foreach(string pair in new StreamReader(context.Request.InputStream).ReadToEnd().Split('&'))
+			{
+				string[] kv = pair.Split('=', 2);
+				form[WebUtility.UrlDecode(kv[0])] = kv.Length > 1 ? WebUtility.UrlDecode(kv[1]) : "";
+			}
+			string reply;
+			lock(this)
+				reply = Failing ? null : context.Request.Url.AbsolutePath == "/game" ? Game(form)
+					: context.Request.Url.AbsolutePath == "/telco" ? Telco(Field(form, "n"))
+					: context.Request.Url.AbsolutePath == "/promo" ? Promo(Field(form, "number"), Field(form, "code")) : null;
+			context.Response.StatusCode = reply != null ? 200 : Failing ? 500 : 404;
+			byte[] body = Encoding.UTF8.GetBytes(reply ?? "error");
+			context.Response.ContentType = "text/plain";
+			context.Response.ContentLength64 = body.Length;
+			context.Response.OutputStream.Write(body, 0, body.Length);
+			context.Response.Close();
 		}
 
 		static string Field(Dictionary<string, string> form, string key)
