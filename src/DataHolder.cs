@@ -25,7 +25,12 @@ public class DataHolder : MonoBehaviour
 	public int playerCurrentLevel = 1;
 	public int playerLocalHighscore;
 	public int attireSelected;
-	public bool showTutorial = true;
+	// Saved as soon as it changes: a finished tutorial stays finished even if the run is left.
+	public bool showTutorial
+	{
+		get { return PlayerPrefs.GetInt("ShowTutorial", 1) == 1; }
+		set { PlayerPrefs.SetInt("ShowTutorial", value ? 1 : 0); }
+	}
 	public bool playCinematic;
 	public bool showBoostArrow = true;
 	public bool showShieldArrow = true;
@@ -136,7 +141,6 @@ public class DataHolder : MonoBehaviour
 		playerCurrentLevel = PlayerPrefs.GetInt("PlayerCurrentLevel", 1);
 		playerLocalHighscore = PlayerPrefs.GetInt("PlayerLocalHighscore", 0);
 		attireSelected = PlayerPrefs.GetInt("AttireSelected", 0);
-		showTutorial = PlayerPrefs.GetInt("ShowTutorial", 1) == 1;
 		doneLastLevelCounter = PlayerPrefs.GetInt("DoneLastLevelCounter", 0);
 		showBoostArrow = !PlayerPrefs.HasKey("BoostAlreadyShow");
 		showShieldArrow = !PlayerPrefs.HasKey("ShieldAlreadyShow");
@@ -177,7 +181,6 @@ public class DataHolder : MonoBehaviour
 		PlayerPrefs.SetInt("PlayerCurrentLevel", playerCurrentLevel);
 		PlayerPrefs.SetInt("PlayerLocalHighscore", playerLocalHighscore);
 		PlayerPrefs.SetInt("AttireSelected", attireSelected);
-		PlayerPrefs.SetInt("ShowTutorial", showTutorial ? 1 : 0);
 		PlayerPrefs.SetInt("DoneLastLevelCounter", doneLastLevelCounter);
 
 		PlayerPrefs.SetInt("AccScoreForLevel", accScoreForLevel);

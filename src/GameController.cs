@@ -1565,6 +1565,7 @@ public class GameController : MonoBehaviour {
 				CallTelcoCheckRoutine();
 			}
 			AudioController.Instance.PlayViaBasicSFX(AudioConstants.STARS_SPREAD); //STAR SPREAD
+			didGetMysteryBox = false;
 		}
 	}
 	
@@ -1636,7 +1637,7 @@ public class GameController : MonoBehaviour {
 		errorConnectingJSP = true;
 		if(Application.platform == RuntimePlatform.Android)
 		{
-			if(!didGetMysteryBox)
+			if(!didGetMysteryBox || currentState != GameStates.END)
 			{
 				AndroidMessage errorMessage = AndroidMessage.Create("Connection Lost", "Please check your internet connection or try again later.("+ DBConnector.Instance.dataBank.userData.errorCode + ")");
 				errorMessage.OnComplete += onMessageClose;
