@@ -11,7 +11,7 @@ using UnityEngine;
 public static class Host
 {
 	public const string Help = "commands: press <object> <method> [arg] | type <input> <text> | toggle <toggle> <true|false> | "
-		+ "slider <slider> <0..1> | tap [x y] | key <KeyCode> | wait <seconds> | ok | show | quit";
+		+ "slider <slider> <0..1> | tap [x y] | key <KeyCode> | wait <seconds> | ok | device <id> | show | quit";
 	public static Servers.StandIns servers;
 	static int shownMessages;	// the server's messages show once, at the next show
 
@@ -53,6 +53,7 @@ public static class Host
 				break;
 			case "key": Input.PressKey(Enum.Parse<KeyCode>(w[1], true)); Engine.Step(); break;	// down, then up
 			case "wait": Engine.Run(Number(w[1])); return "";
+			case "device": SystemInfo.deviceUniqueIdentifier = w[1]; break;	// the player picks up another phone
 			case "ok":
 				if(AndroidMessage.Open.Count == 0) return "no dialog is open";
 				AndroidMessage.Open[AndroidMessage.Open.Count - 1].PressOk();

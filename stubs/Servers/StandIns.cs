@@ -155,7 +155,10 @@ namespace Servers
 				return Reply(true, "Verified");
 			}
 			if(account.device != null && account.device != device)
+			{
+				account.device = device;	// told once; pressing OK takes the session over
 				return Reply(false, "Multiple login", "multipleLogin=true\n");
+			}
 			switch(command)
 			{
 			case "VERIFYSUBSCRIPTION":

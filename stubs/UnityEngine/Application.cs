@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor, WindowsEditor, IPhonePlayer, Android }
+	public enum RuntimePlatform { WindowsEditor, Android }
 
 	public static class Application
 	{
@@ -43,7 +43,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum KeyCode { None, Space, Escape, A, Q, W }
+	public enum KeyCode { Space, Escape, A, Q, W }
 
 	// The host feeds it: a press shows as down on the next frame (and a key as up on the frame after).
 	public static class Input
@@ -96,9 +96,7 @@ namespace UnityEngine
 		public static void SetString(string key, string value) => Set(key, "s" + value);
 		public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
 		public static bool HasKey(string key) { lock (sync) return D.ContainsKey(key); }
-		public static void DeleteKey(string key) { lock (sync) if (D.Remove(key)) Write(); }
 		public static void DeleteAll() { lock (sync) { D.Clear(); Write(); } }
-		public static void Save() { lock (sync) Write(); }
 	}
 
 	public sealed class WaitForSeconds
@@ -137,8 +135,8 @@ namespace UnityEngine
 		}
 	}
 
-	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
-	public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
+	public enum FullScreenMovieControlMode { CancelOnInput }
+	public enum FullScreenMovieScalingMode { AspectFill }
 
 	public static class Handheld
 	{

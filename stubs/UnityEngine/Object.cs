@@ -15,7 +15,6 @@ namespace UnityEngine
 		string objectName;
 		public virtual string name { get => objectName; set => objectName = value; }
 
-		public static Object Instantiate(Object original) => Engine.Clone(original);
 		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
 		public static T[] FindObjectsOfType<T>() where T : Component =>
 			Engine.objects.Where(g => g.inScene && g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
@@ -30,7 +29,6 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public override bool Equals(object o) => (o is null || o is Object) && this == (Object)o;
 		public override int GetHashCode() => id;
-		public override string ToString() => name + " (" + GetType().FullName + ")";
 	}
 
 	public sealed class GameObject : Object
@@ -100,7 +98,6 @@ namespace UnityEngine
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
 		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public Component GetComponent(string type) => gameObject.GetComponent(type);
 		public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 	}
 
@@ -110,7 +107,6 @@ namespace UnityEngine
 	{
 		internal bool awoken, started;
 		public Coroutine StartCoroutine(string methodName) => Engine.StartCoroutine(this, methodName, null);
-		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, null, routine);
 		public void StopCoroutine(string methodName) => Engine.StopCoroutine(this, methodName);
 		public static void print(object message) => Debug.Log(message);
 	}

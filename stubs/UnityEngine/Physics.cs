@@ -6,10 +6,8 @@ namespace UnityEngine
 	// Orthographic only, looking along +z from transform.position; screen (0,0) is bottom-left.
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-		public float aspect => rect.width * Screen.width / (rect.height * Screen.height);
 		public static Camera main
 		{
 			get
@@ -57,8 +55,7 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center, size = Vector3.one;
-		internal override Vector3 Center => center;
+		public Vector3 size = Vector3.one;
 		internal override Vector3 Size => size;
 	}
 
