@@ -89,6 +89,7 @@ public static class Scenes
 		ac.uiSfxSource2 = Source("UISFX2");
 		ac.basicSources = new[] { Source("Basic0"), Source("Basic1"), Source("Basic2") };
 		ac.voiceOverSource = Source("VoiceOver");
+		ac.voiceOverSource.clip = ac.positiveVoiceOver[0];	// the scene's own clip, kept while sound effects are off
 		Add<DBConnector>("DBConnector").serverURL = gameURL;
 		Add<GoogleAnalyticsV4>("GoogleAnalyticsV4");
 	}

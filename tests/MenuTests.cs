@@ -315,14 +315,16 @@ public class MenuTests : Play
 		Assert.Equal((shieldLocked, boostLocked), (show.Contains("ShieldLock=lock"), show.Contains("BoostLock=lock")));
 	}
 
-	[Fact]
-	public void Job10_Play()
+	[Theory]
+	[InlineData(true, "vo_positive2")]
+	[InlineData(false, "vo_positive0")]	// sound effects saved off: the wait is the scene's own voice-over clip
+	public void Job10_Play(bool sfx, string clip)
 	{
-		Reg();
+		if(sfx) Reg(); else Registered("SFXSetting", 0);
 		Press("fnPlayGame");
 		var vo = AudioController.Instance.voiceOverSource;
-		Assert.True(vo.isPlaying);
-		Assert.Equal("vo_positive2", vo.clip.name);
+		Assert.Equal(sfx, vo.isPlaying);
+		Assert.Equal(clip, vo.clip.name);
 		Wait(1.4f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Wait(0.2f);
