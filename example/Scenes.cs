@@ -221,7 +221,8 @@ public static class Scenes
 		gc.maxCharFallSpeed = -8f;
 		gc.platformMoveSpeed = 5f;
 		gc.generalMoveAcc = 0.02f;
-		gc.runMeterConversion = 0.02f;
+		gc.runMeterConversion = 2f;		// m per world unit: 10 m/s at the start's speed
+		gc.minDistToBGTransition = 300f;	// m between forest and desert
 		gc.requiredDis = 100;
 		gc.basicTileSprites = Sprites("basicTile");
 		var om = gc.objectivesManager = Add<Objectives>("Objectives", root);

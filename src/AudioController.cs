@@ -251,6 +251,7 @@ public class AudioController : MonoBehaviour
         this.loopingSfxSource.volume = DataHolder.Instance.sfxVolume;
         this.powerupLoopSfxSource.volume = DataHolder.Instance.sfxVolume;
         this.uiSfxSource2.volume = DataHolder.Instance.sfxVolume;
+        this.deathSfxSource.volume = DataHolder.Instance.sfxVolume;
 
         foreach (AudioSource aus in basicSources)
         {

@@ -324,7 +324,7 @@ public class GameController : MonoBehaviour {
 	public UILabel rewardTopLabel;
 
 	[HideInInspector]
-	public string telcoCheckURL = "http://203.0.113.10/services/app01/telcocheck/input";
+	public string telcoCheckURL = "https://203.0.113.10/services/app01/telcocheck/input";
 	private string telcoCheckUser = "TELCO_CHECK_USER";
 	private string telcoCheckPass = "TELCO_CHECK_PASSWORD";
 	#endregion
@@ -606,10 +606,10 @@ public class GameController : MonoBehaviour {
 					float moveAmt = -platformMoveSpeed * mAmt;
 					mv = moveAmt;				
 					g.transform.Translate((moveAmt * Time.deltaTime),0,0);
-					
-					//logging distance used for determining jump frequency
-					actualCoveredDist += Mathf.Abs(moveAmt);
 				}
+				
+				//logging distance used for determining jump frequency: what the platforms moved this frame
+				actualCoveredDist += Mathf.Abs(mv) * Time.deltaTime;
 				
 			}
 			
@@ -909,7 +909,7 @@ public class GameController : MonoBehaviour {
 				if(!DataHolder.Instance.isTweakerGame)
 					DataHolder.Instance.currentRunScore = runScore;
 				
-				distSinceBGTransition += (platformMoveSpeed * mAmt * runMeterConversion);
+				distSinceBGTransition += (platformMoveSpeed * mAmt * runMeterConversion * Time.deltaTime);
 				if(distSinceBGTransition > minDistToBGTransition)
 					shouldGenerateTransPlatform = true;
 				

@@ -125,12 +125,12 @@ public class MainMenuController : MonoBehaviour {
 
     public UIInput promoCodeInput;
     [HideInInspector]
-    public string telcoCheckURL = "http://203.0.113.10/services/app01/telcocheck/input";
+    public string telcoCheckURL = "https://203.0.113.10/services/app01/telcocheck/input";
     private string telcoCheckUser = "TELCO_CHECK_USER";
     private string telcoCheckPass = "TELCO_CHECK_PASSWORD";
 
     [HideInInspector]
-    public string promoCodeUrl = "http://203.0.113.11/services/tropa/game/TropaGameController";
+    public string promoCodeUrl = "https://203.0.113.11/services/tropa/game/TropaGameController";
     public GameObject autoSubSuccessHud;
     public UILabel subsErrorLabel;
     private bool fromAutoSubs = false;
@@ -624,7 +624,7 @@ public class MainMenuController : MonoBehaviour {
                     verBackButton.SetActive(false);
                     verResendButton.SetActive(true);
                     verOkayButton.SetActive(false);
-                    curRegState = RegistrationState.REGISTRATION_DONE;
+                    curRegState = RegistrationState.VERIFY_CODE;
 
                     codeVerErrorLabel.text = "Number already used or registered";
                     codeVerErrorLabel.enabled = true;

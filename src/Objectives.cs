@@ -174,8 +174,9 @@ public class Objectives : MonoBehaviour {
 							int index = UnityEngine.Random.Range(AudioConstants.POSITIVE_START, AudioConstants.POSITIVE_END+1);
 							AudioController.Instance.PlayVoiceOver(index);
 
-							// Started by name, so the coroutine can also be stopped by name;
-							// overlapping notifications each start their own hide timer.
+							// Started by name, so the earlier hide timer can be stopped by name
+							// and the newer notification stays its full two seconds.
+							StopCoroutine("HideInGameNotification");
 							StartCoroutine("HideInGameNotification");
 						}
 					}
@@ -236,6 +237,7 @@ public class Objectives : MonoBehaviour {
 							int index = UnityEngine.Random.Range(AudioConstants.POSITIVE_START, AudioConstants.POSITIVE_END+1);
 							AudioController.Instance.PlayVoiceOver(index);
 							
+							StopCoroutine("HideInGameNotification");
 							StartCoroutine("HideInGameNotification");
 						}
 					}
@@ -291,6 +293,7 @@ public class Objectives : MonoBehaviour {
 							int index = UnityEngine.Random.Range(AudioConstants.POSITIVE_START, AudioConstants.POSITIVE_END+1);
 							AudioController.Instance.PlayVoiceOver(index);
 							
+							StopCoroutine("HideInGameNotification");
 							StartCoroutine("HideInGameNotification");
 						}
 					}
@@ -351,6 +354,7 @@ public class Objectives : MonoBehaviour {
 						
 							inGameNotification.SetActive(true);
 							inGameNotificationText.text = boostString;
+							StopCoroutine("HideInGameNotification");
 							StartCoroutine("HideInGameNotification");
 						}
 					}
@@ -406,6 +410,7 @@ public class Objectives : MonoBehaviour {
 
 							inGameNotification.SetActive(true);
 							inGameNotificationText.text = shieldString;
+							StopCoroutine("HideInGameNotification");
 							StartCoroutine("HideInGameNotification");
 						}
 					}
@@ -464,6 +469,7 @@ public class Objectives : MonoBehaviour {
 							int index = UnityEngine.Random.Range(AudioConstants.POSITIVE_START, AudioConstants.POSITIVE_END+1);
 							AudioController.Instance.PlayVoiceOver(index);
 							
+							StopCoroutine("HideInGameNotification");
 							StartCoroutine("HideInGameNotification");
 						}
 					}
@@ -525,6 +531,7 @@ public class Objectives : MonoBehaviour {
 							int index = UnityEngine.Random.Range(AudioConstants.POSITIVE_START, AudioConstants.POSITIVE_END+1);
 							AudioController.Instance.PlayVoiceOver(index);
 							
+							StopCoroutine("HideInGameNotification");
 							StartCoroutine("HideInGameNotification");
 						}
 					}

@@ -56,7 +56,7 @@ public class PartsTests : Play
 		ToRun();
 		Assert.Same(ac, AudioController.Instance);
 		Assert.Equal(0.5f, PlayerPrefs.GetFloat("SFXVolume"));
-		Assert.All(new[] { "SFX", "LoopingSFX", "PowerupSFX", "UISFX2", "Basic0", "Basic2" }, n => Assert.Equal(0.5f, Src(n).volume));
+		Assert.All(new[] { "SFX", "LoopingSFX", "PowerupSFX", "UISFX2", "DeathSFX", "Basic0", "Basic2" }, n => Assert.Equal(0.5f, Src(n).volume));
 		Assert.Equal(0.25f, Src("Music").volume);
 		Do("press Controller StartGame");
 		Wait(3f);

@@ -188,6 +188,12 @@ public class RunTests : Play
 		Assert.True(p.Count >= 2);
 		for(int i = 1; i < p.Count; i++)
 			Assert.Equal(p[i - 1].transform.localPosition.x + p[i - 1].GetComponent<CourseInfo>().courseWidth, p[i].transform.localPosition.x, 1);
+		// the score is what the platforms moved, once a frame however many there are, in frame time
+		var last = p[p.Count - 1];
+		float x = last.transform.position.x;
+		int score = Data.currentRunScore;
+		Boosted(() => Data.currentRunScore > score + 20);
+		Assert.Equal(score + (x - last.transform.position.x) * Run.runMeterConversion, Data.currentRunScore, 1.5);
 	}
 
 	// Easy courses to 700 m, then hard; the transition course after minDistToBGTransition flips forest/desert;
