@@ -1405,7 +1405,7 @@ public class GameController : MonoBehaviour {
 	
 	public void OpenMysteryBox()//handle coins or gems too
 	{
-		AudioController.Instance.PlaySFX(4, false);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS, false);
 		
 		loadingObject.SetActive(true);
 		rewardPopup.gameObject.SetActive(false);

@@ -280,7 +280,7 @@ public class MainMenuController : MonoBehaviour {
         }
         currentMenuState = MainMenuState.BUSY;
 
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
 		colliderBlocker.SetActive(true);
         StartCoroutine("HideColliderBlocker");
 
@@ -294,7 +294,7 @@ public class MainMenuController : MonoBehaviour {
 
     public void Left()
     {
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
         tutorialImage.spriteName = "p1";
         circle10.spriteName = "00";
         circle11.spriteName = "01";
@@ -304,7 +304,7 @@ public class MainMenuController : MonoBehaviour {
 
     public void Right()
     {
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
         tutorialImage.spriteName = "p2";
         circle10.spriteName = "01";
         circle11.spriteName = "00";
@@ -314,7 +314,7 @@ public class MainMenuController : MonoBehaviour {
 
 	public void CloseTutorial()
 	{
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
 		tutorialPanel.SetActive(false);
 
         currentMenuState = MainMenuState.IDLE;
@@ -333,7 +333,7 @@ public class MainMenuController : MonoBehaviour {
         }
         print("Open Store Panel");
         currentMenuState = MainMenuState.BUSY;
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
         colliderBlocker.SetActive(true);
         StartCoroutine("HideColliderBlocker");
         storeControllerScript.StorePanel();
@@ -341,7 +341,7 @@ public class MainMenuController : MonoBehaviour {
 	
 	public void OnSFXButtonPress()
 	{
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
 		DataHolder.Instance.SetSFXSetting(!DataHolder.Instance.sfxSetting);
 		AudioController.Instance.EnDisableSFX(DataHolder.Instance.sfxSetting);
 		UpdateSoundIcons();
@@ -349,7 +349,7 @@ public class MainMenuController : MonoBehaviour {
 	
 	public void OnBGMButtonPress()
 	{
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
 		DataHolder.Instance.SetBGMSetting(!DataHolder.Instance.bgmSetting);
         print(DataHolder.Instance.bgmSetting);
         AudioController.Instance.EnDisableBGM(DataHolder.Instance.bgmSetting);
@@ -385,7 +385,7 @@ public class MainMenuController : MonoBehaviour {
         }
 
         currentMenuState = MainMenuState.BUSY;
-        AudioController.Instance.PlaySFX(4);
+        AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
         DataHolder.Instance.isTweakerGame = false;
 
 		int index = UnityEngine.Random.Range(AudioConstants.LETS_GO_START, AudioConstants.LETS_GO_END+1);
@@ -395,7 +395,7 @@ public class MainMenuController : MonoBehaviour {
 
 	public void fnCoinToGemXXXX()
 	{
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
         DataHolder.Instance.AddCoins(50000);
 	}
 
@@ -419,14 +419,14 @@ public class MainMenuController : MonoBehaviour {
 	
 	public void LoadTweaker()
 	{
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
 		DataHolder.Instance.isTweakerGame = true;
 		Application.LoadLevel(gameNameScene);
 	}
 
     public void LoadGame()
     {
-        AudioController.Instance.PlaySFX(4);
+        AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
         DataHolder.Instance.isTweakerGame = false;
         Application.LoadLevel(gameNameScene);
     }
@@ -441,26 +441,26 @@ public class MainMenuController : MonoBehaviour {
 	
 	public void AddGem()
 	{
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
         DataHolder.Instance.AddGem(10);
 	}
 	
 	public void AddBoost()
 	{
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
         DataHolder.Instance.AddBoost();
 	}
 	
 	public void AddShield()
 	{
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
         DataHolder.Instance.AddShield();
 	}
 	
     
 	public void ResetData()
 	{
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
 		PlayerPrefs.DeleteAll();
 		DataHolder.Instance.Starter();
 		DataHolder.Instance.playerCurrentLevel = 1;
@@ -479,14 +479,14 @@ public class MainMenuController : MonoBehaviour {
 		
     public void RaiseLevel()
     {
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
         ResetLevelStats(1);
         levelDisplayText.text = "" + DataHolder.Instance.playerCurrentLevel;
     }
 
     public void LowerLevel()
     {
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
         ResetLevelStats(-1);
         levelDisplayText.text = "" + DataHolder.Instance.playerCurrentLevel;
     }
@@ -876,7 +876,7 @@ public class MainMenuController : MonoBehaviour {
 	
 	public void SubmitButtonPressed()
 	{
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
 		if(regInputField.value == string.Empty || regInputField.value.Length < 11)
 		{
 			regMINErrorLabel.enabled = true;
@@ -903,13 +903,13 @@ public class MainMenuController : MonoBehaviour {
 
     public void CloseRewardedPanel()
     {
-        AudioController.Instance.PlaySFX(4);
+        AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
         rewardedGemPanel.SetActive(false);
     }
 
 	public void BackToRegistration()
 	{
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
         registrationAnimator.SetBool("OpenRegistrationPanel", true);
         colliderBlocker.SetActive(true);
         StartCoroutine("HideColliderBlocker");
@@ -919,7 +919,7 @@ public class MainMenuController : MonoBehaviour {
 	
 	public void ResendCode()
 	{
-		AudioController.Instance.PlaySFX(4);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
         colliderBlocker.SetActive(true);
         StartCoroutine("HideColliderBlocker");
         curRegState = RegistrationState.REGISTER_MIN;
@@ -938,7 +938,7 @@ public class MainMenuController : MonoBehaviour {
 
     public void VerifyCodeButtonPressed()
     {
-        AudioController.Instance.PlaySFX(4);
+        AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS);
         colliderBlocker.SetActive(true);
         StartCoroutine("HideColliderBlocker");
         if (codeVerToggle.value == false)
@@ -1029,7 +1029,7 @@ public class MainMenuController : MonoBehaviour {
 		}
 		
 		AudioController.Instance.ChangeSFXVolume(newValue);
-		AudioController.Instance.PlayViaBasicSFX(4);
+		AudioController.Instance.PlayViaBasicSFX(AudioConstants.BUTTON_PRESS);
 	}
 	
 	bool firstBGMVolChange = true;

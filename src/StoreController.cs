@@ -132,7 +132,7 @@ public class StoreController : MonoBehaviour
 		}			
 		
 		showStorePanel = !showStorePanel;
-		AudioController.Instance.PlaySFX(4,false);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS,false);
 		
 		if(showStorePanel)
 		{
@@ -179,7 +179,7 @@ public class StoreController : MonoBehaviour
 	/// </summary>
 	public void BuyConfirmation(GameObject objectName)
 	{
-		AudioController.Instance.PlaySFX(4,false);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS,false);
 		showConfirmationPanel = true;
 
 		itemValue.text = "1";		
@@ -230,7 +230,7 @@ public class StoreController : MonoBehaviour
 	/// </summary>
 	public void Buy()
 	{
-		AudioController.Instance.PlaySFX(4,false);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS,false);
 		
 		blocker.SetActive(true);		
 		StartCoroutine("OffColliderBlocker");
@@ -357,7 +357,7 @@ public class StoreController : MonoBehaviour
 	
 	public void IncreaseValue()
 	{
-		AudioController.Instance.PlaySFX(4,false);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS,false);
 		
 		blocker.SetActive(true);
 		StartCoroutine("OffColliderBlocker");
@@ -392,7 +392,7 @@ public class StoreController : MonoBehaviour
 	
 	public void DecreaseValue()
 	{
-		AudioController.Instance.PlaySFX(4,false);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS,false);
 		
 		blocker.SetActive(true);
 		StartCoroutine("OffColliderBlocker");
@@ -424,7 +424,7 @@ public class StoreController : MonoBehaviour
 	
 	public void Cancel()
 	{
-		AudioController.Instance.PlaySFX(4,false);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS,false);
 		blocker.SetActive(true);		
 		StartCoroutine("OffColliderBlocker");
 		
@@ -438,7 +438,7 @@ public class StoreController : MonoBehaviour
 	/// </summary>
 	public void Notification()
 	{
-		AudioController.Instance.PlaySFX(4,false);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS,false);
 		notification = !notification;
 		if (notification) 
 		{
@@ -454,7 +454,7 @@ public class StoreController : MonoBehaviour
 
 	public void CloseNotifCannotBuyItem()
 	{
-		AudioController.Instance.PlaySFX(4,false);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS,false);
 		notificationCanntbuyItem.SetActive(false);
 	}
 	
@@ -463,7 +463,7 @@ public class StoreController : MonoBehaviour
 	/// </summary>
 	public void TriggerLabel()
 	{
-		AudioController.Instance.PlaySFX(4,false);
+		AudioController.Instance.PlaySFX(AudioConstants.BUTTON_PRESS,false);
 		blocker.SetActive(true);
 		
 		notYetAvailable.gameObject.SetActive(true);
