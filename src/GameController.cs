@@ -395,12 +395,12 @@ public class GameController : MonoBehaviour {
 
 		objectivesManager.FindGameObjects();
 		
-		storeContainerprefab = Instantiate(storeContainer) as GameObject;
+		storeContainerprefab = Instantiate(storeContainer);
 		storePanel = GameObject.Find("StorePanel");
-		storeControllerScript =  storePanel.GetComponent("StoreController") as StoreController;
+		storeControllerScript =  storePanel.GetComponent<StoreController>();
 		storeControllerScript.endStatAnim = endStatsAnimController;
 		
-		loadingTriviaprefab = Instantiate(loadingTrivia) as GameObject;
+		loadingTriviaprefab = Instantiate(loadingTrivia);
 
 		if(DataHolder.Instance == null)
 		{
@@ -1120,7 +1120,7 @@ public class GameController : MonoBehaviour {
 					distSinceBGTransition = 0f;
 				}
 				
-				GameObject ng = Instantiate(selectedCourse.gameObject) as GameObject;
+				GameObject ng = Instantiate(selectedCourse.gameObject);
 				CourseInfo thisCourse = ng.GetComponent<CourseInfo>();
 				GenerateMysteryBox(thisCourse);
 				thisCourse.UpdateObstaclePoints(this);
@@ -1151,7 +1151,7 @@ public class GameController : MonoBehaviour {
 			else
 			{
 				CourseInfo selectedCourse = availableSkyCourses[Random.Range(0, availableSkyCourses.Length)];
-				GameObject ng = Instantiate(selectedCourse.gameObject) as GameObject;
+				GameObject ng = Instantiate(selectedCourse.gameObject);
 				CourseInfo thisCourse = ng.GetComponent<CourseInfo>();
 				thisCourse.UpdateObstaclePoints(this);
 				
@@ -1199,7 +1199,7 @@ public class GameController : MonoBehaviour {
 				}
 				
 				
-				GameObject ng = Instantiate(selectedCourse.gameObject) as GameObject;
+				GameObject ng = Instantiate(selectedCourse.gameObject);
 				//settings its parent
 				ng.transform.parent = platformParent;
 				ng.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -1236,7 +1236,7 @@ public class GameController : MonoBehaviour {
 				
 				CourseInfo selectedCourse = randPool[Random.Range(0, randPool.Length)];
 				
-				GameObject ng = Instantiate(selectedCourse.gameObject) as GameObject;
+				GameObject ng = Instantiate(selectedCourse.gameObject);
 				//settings its parent
 				ng.transform.parent = platformParent;
 				ng.transform.localScale = new Vector3(1f, 1f, 1f);

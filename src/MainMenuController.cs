@@ -1055,9 +1055,9 @@ public class MainMenuController : MonoBehaviour {
 
 	public void RegisterPanel()
 	{
-        storeContainerprefab = Instantiate(storeContainer) as GameObject;
+        storeContainerprefab = Instantiate(storeContainer);
         storePanel = GameObject.Find("StorePanel");
-        storeControllerScript = storePanel.GetComponent("StoreController") as StoreController;
+        storeControllerScript = storePanel.GetComponent<StoreController>();
         mainMenuPanel.SetActive(true); 
         soundOption.SetActive(true);
           

@@ -18,8 +18,7 @@ public class MysteryBoxAnimController : MonoBehaviour {
 	/// and later frames do nothing.
 	/// </summary>
 	public void fnMyteryBoxController(){
-		GameObject mysteryBox = this.gameObject;
-		Animator boxAnimator = mysteryBox.GetComponent("Animator") as Animator;
+		Animator boxAnimator = GetComponent<Animator>();
 		
 		if(acquiredBox == true){
 			boxAnimator.SetBool("didAcquired",true);

@@ -62,7 +62,7 @@ public class StoreController : MonoBehaviour
 		if(Application.loadedLevelName == "MainMenu")
 		{
 			mainMenu = GameObject.Find ("MainMenuController");
-			mainMenuController = mainMenu.GetComponent("MainMenuController") as MainMenuController;
+			mainMenuController = mainMenu.GetComponent<MainMenuController>();
 			mainMenuPanel = GameObject.Find("Menu Panel");
 		}
 		
@@ -70,9 +70,9 @@ public class StoreController : MonoBehaviour
 		{
 			coinPanel.SetActive(false);
 			gameController = GameObject.Find ("Controller");
-			gameControllerScript = gameController.GetComponent("GameController") as GameController;
+			gameControllerScript = gameController.GetComponent<GameController>();
 			runInfoPanel = GameObject.Find ("RunInfoPanel");
-			runInfoAnim = runInfoPanel.GetComponent("Animator") as Animator;
+			runInfoAnim = runInfoPanel.GetComponent<Animator>();
 			endStatPanel = GameObject.Find ("EndStatsPanel");	
 		}	
 		

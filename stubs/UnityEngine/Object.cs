@@ -72,7 +72,6 @@ namespace UnityEngine
 			return c;
 		}
 		public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default; }
-		public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type);
 		public T[] GetComponentsInChildren<T>() { var l = new List<T>(); Collect(transform, l); return l.ToArray(); }
 		static void Collect<T>(Transform t, List<T> l)
 		{
