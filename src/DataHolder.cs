@@ -303,7 +303,7 @@ public class DataHolder : MonoBehaviour
 			ResetSingleRunData();
 
 		accScore = accScoreForLevel + run * currentRunScore;
-		accCoins = (int)accCoinsForLevel + run * (int)currentRunCoins;
+		accCoins = accCoinsForLevel + run * currentRunCoins;
 		accJumps = accJumpsForLevel + run * currentJumpCounter;
 		accBoosts = accBoostsForLevel + run * currentRunUseBoost;
 		accShields = accShieldsForLevel + run * currentRunUseShield;
@@ -414,7 +414,7 @@ public class DataHolder : MonoBehaviour
 		if(!didLevelUpThisRun)
 		{
 			accScoreForLevel += currentRunScore;
-			accCoinsForLevel = (int)accCoinsForLevel + (int)currentRunCoins;
+			accCoinsForLevel += currentRunCoins;
 			accJumpsForLevel += currentJumpCounter;
 			accHazardsForLevel += currentRunHazards;
 			accBoostsForLevel += currentRunUseBoost;
@@ -429,7 +429,7 @@ public class DataHolder : MonoBehaviour
 		}
 		didLevelUpThisRun = false;
 
-		playerCurrentCoins += (int)currentRunCoins;
+		playerCurrentCoins += currentRunCoins;
 
 		bool isNewBest = currentRunScore > playerLocalHighscore;
 		if(isNewBest)

@@ -165,7 +165,7 @@ public class GameController : MonoBehaviour {
 	public UILabel scoreText;
 	public UILabel coinText;
 	public GameObject coinIcon;
-	private CodeStage.AntiCheat.ObscuredTypes.ObscuredInt currentCoinTotal;
+	private ObscuredInt currentCoinTotal;
 	public float coinIconOrigXPos;
 	
 	public UILabel runinfoDistance;
@@ -1364,7 +1364,7 @@ public class GameController : MonoBehaviour {
 					
 		
 		
-					bool madeNewImprovement = DataHolder.Instance.UpdateEndGameValues();
+					DataHolder.Instance.UpdateEndGameValues();
 					
 					objectivesManager.SetRunStatsScreen();
 					
@@ -1386,7 +1386,7 @@ public class GameController : MonoBehaviour {
 						
 						rewardedCoins.text = DataHolder.Instance.rewardCoins.ToString();
 						//UPDATERESOURCESCOUNT(userid, gems, coins)
-						DBConnector.Instance.CallJSP("UPDATERESOURCESCOUNT", "2", DataHolder.Instance.rewardGems.ToString(), ((CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)DataHolder.Instance.currentRunCoins + DataHolder.Instance.rewardCoins).ToString());
+						DBConnector.Instance.CallJSP("UPDATERESOURCESCOUNT", "2", DataHolder.Instance.rewardGems.ToString(), (DataHolder.Instance.currentRunCoins + DataHolder.Instance.rewardCoins).ToString());
 					}
 					else
 					{
@@ -1434,7 +1434,7 @@ public class GameController : MonoBehaviour {
 		didChangeLevel = DataHolder.Instance.CheckLevelUp(true, false)[3];
 		
 		
-		bool madeNewImprovement = DataHolder.Instance.UpdateEndGameValues();
+		DataHolder.Instance.UpdateEndGameValues();
 		
 		if(DataHolder.Instance.playerLocalHighscore > tempDistance)
 			{
@@ -1451,7 +1451,7 @@ public class GameController : MonoBehaviour {
 			levelupRewardPanel.SetActive(true);
 			rewardedGems.text = DataHolder.Instance.rewardGems.ToString();
 			rewardedCoins.text = DataHolder.Instance.rewardCoins.ToString();
-			DBConnector.Instance.CallJSP("UPDATERESOURCESCOUNT", "2", DataHolder.Instance.rewardGems.ToString(), ((CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)DataHolder.Instance.currentRunCoins + DataHolder.Instance.rewardCoins).ToString());
+			DBConnector.Instance.CallJSP("UPDATERESOURCESCOUNT", "2", DataHolder.Instance.rewardGems.ToString(), (DataHolder.Instance.currentRunCoins + DataHolder.Instance.rewardCoins).ToString());
 		}
 		else
 		{
@@ -1490,7 +1490,7 @@ public class GameController : MonoBehaviour {
 			rewardScreenPanel.gameObject.SetActive(true);
 			rewardScreenPanel.SetBool("showRewardPanel", true);
 			Debug.Log ("prize roll: " + DBConnector.Instance.dataBank.userData.prizeInfo);
-			if(DBConnector.Instance.dataBank.userData.prizeInfo.ToString() == "1" || DBConnector.Instance.dataBank.userData.prizeInfo.ToString() == "0" || (didGetMysteryBox && errorConnectingJSP))
+			if(DBConnector.Instance.dataBank.userData.prizeInfo == "1" || DBConnector.Instance.dataBank.userData.prizeInfo == "0" || (didGetMysteryBox && errorConnectingJSP))
 			{
 				Debug.Log("----------Im Here---------");
 				int randomRoll = Random.Range(0,100);

@@ -110,7 +110,7 @@ public class Objectives : MonoBehaviour {
 		{
 			GameObject[] foundArr = GameObject.FindGameObjectsWithTag(tagName+i);
 			for(int j = 0; j < foundArr.Length; ++j){
-				receivingArr[i+j*(3)] = foundArr[j];
+				receivingArr[i+j*3] = foundArr[j];
 			}
 		}
 	}
@@ -300,17 +300,15 @@ public class Objectives : MonoBehaviour {
 					if(gamecontroller.currentState == GameController.GameStates.PAUSE)
 					{
 						ObjectivesLabelPauseRun[i].text = coinString;
-						// Coin counts are truncated to whole numbers for the slider, while the
-						// text shows the untruncated value.
-						accForLevel[i] = (int)DataHolder.Instance.accCoins;
+						accForLevel[i] = DataHolder.Instance.accCoins;
 						totalGoalCount[i] = DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount;
 						sliderValueAtPause[i].value = accForLevel[i]/totalGoalCount[i];
-						percentValueAtPause[i].text = DataHolder.Instance.accCoins +"/"+ DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString();;
+						percentValueAtPause[i].text = DataHolder.Instance.accCoins +"/"+ DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString();
 					}
 					if(gamecontroller.currentState == GameController.GameStates.START)
 					{
 						ObjectivesLabelStart[i].text = coinString;
-						accForLevel[i] = (int)DataHolder.Instance.accCoinsForLevel;
+						accForLevel[i] = DataHolder.Instance.accCoinsForLevel;
 						totalGoalCount[i] = DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount;
 						sliderValueAtStart[i].value = accForLevel[i]/totalGoalCount[i];
 						percentValueAtStart[i].text = DataHolder.Instance.accCoinsForLevel +"/"+ DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString();
@@ -328,7 +326,7 @@ public class Objectives : MonoBehaviour {
 						else
 						{
 							ObjectivesLabelEndRun[i].text = coinString;
-							accForLevel[i] = (int)DataHolder.Instance.accCoinsForLevel;
+							accForLevel[i] = DataHolder.Instance.accCoinsForLevel;
 							totalGoalCount[i] = DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount;
 							sliderValueAtEndGame[i].value = accForLevel[i]/totalGoalCount[i];
 							percentValueAtEndGame[i].text = DataHolder.Instance.accCoinsForLevel +"/"+ DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString();
@@ -342,7 +340,7 @@ public class Objectives : MonoBehaviour {
 					// [val] is replaced before [boost], so the obstacle name is inserted into text
 					// that already holds the count.
 					string tempVal=tempData.Replace("[val]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
-					string boostString= tempVal.Replace("[boost]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].obstacleName.ToString());
+					string boostString= tempVal.Replace("[boost]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].obstacleName);
 
 					if(gamecontroller.currentState == GameController.GameStates.GAME)
 					{
@@ -399,7 +397,7 @@ public class Objectives : MonoBehaviour {
 				if(tempData.Contains("[shield]") && tempData.Contains("[val]"))
 				{
 					string tempVal=tempData.Replace("[val]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
-					string shieldString =tempVal.Replace("[shield]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].obstacleName.ToString());
+					string shieldString =tempVal.Replace("[shield]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].obstacleName);
 					if(gamecontroller.currentState == GameController.GameStates.GAME)
 					{
 						if(isDonetempShield && showIdx == i)
@@ -457,7 +455,7 @@ public class Objectives : MonoBehaviour {
 				if(tempData.Contains("[numval]") && tempData.Contains("[obstacle]"))
 				{
 					string tempVal=tempData.Replace("[numval]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
-					string Hazard =tempVal.Replace("[obstacle]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].obstacleName.ToString());
+					string Hazard =tempVal.Replace("[obstacle]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].obstacleName);
 					if(gamecontroller.currentState == GameController.GameStates.GAME)
 					{
 						if(isDoneTempHazardsList && showIdx == i)

@@ -240,8 +240,8 @@ public class StoreController : MonoBehaviour
 			if(DataHolder.Instance.playerCurrentCoins >= (itemCount * 1500))
 			{				
 				//to add gems and deduct coins
-				DataHolder.Instance.AddGem(1 * itemCount);
-				DataHolder.Instance.DeductCoins((itemCount * 1500));
+				DataHolder.Instance.AddGem(itemCount);
+				DataHolder.Instance.DeductCoins(itemCount * 1500);
 				
 				for(int i = 0; i < coinValue.Length; i++)
 				{
@@ -280,8 +280,8 @@ public class StoreController : MonoBehaviour
 		{
 			if(DataHolder.Instance.playerCurrentCoins >= (itemCount * 500))
 			{
-				DataHolder.Instance.AddBoost(1 * itemCount);						
-				DataHolder.Instance.DeductCoins((itemCount * 500));
+				DataHolder.Instance.AddBoost(itemCount);						
+				DataHolder.Instance.DeductCoins(itemCount * 500);
 				
 				for(int i = 0; i < coinValue.Length; i++)
 				{
@@ -320,8 +320,8 @@ public class StoreController : MonoBehaviour
 		{
 			if(DataHolder.Instance.playerCurrentCoins >= (itemCount * 150))
 			{
-				DataHolder.Instance.AddShield(1 * itemCount);				
-				DataHolder.Instance.DeductCoins((itemCount * 150));
+				DataHolder.Instance.AddShield(itemCount);				
+				DataHolder.Instance.DeductCoins(itemCount * 150);
 				
 				for(int i = 0; i < coinValue.Length; i++)
 				{
@@ -485,17 +485,17 @@ public class StoreController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Also saves the gem count to PlayerPrefs, cast to int.
+	/// Also saves the gem count to PlayerPrefs.
 	/// </summary>
 	public void UpdateGemValue()
 	{
 		gemValue.text = DataHolder.Instance.playerCurrentGems.ToString();
 		
-		PlayerPrefs.SetInt("PlayerCurrentGems",(int)DataHolder.Instance.playerCurrentGems);
+		PlayerPrefs.SetInt("PlayerCurrentGems",DataHolder.Instance.playerCurrentGems);
 	}
 	
 	/// <summary>
-	/// Updates every coin label, then saves the coin count to PlayerPrefs, cast to int.
+	/// Updates every coin label, then saves the coin count to PlayerPrefs.
 	/// </summary>
 	public void UpdateCoinValue()
 	{
@@ -504,7 +504,7 @@ public class StoreController : MonoBehaviour
 			coinValue[i].text = DataHolder.Instance.playerCurrentCoins.ToString();
 		}
 		
-		PlayerPrefs.SetInt("PlayerCurrentCoins",(int)DataHolder.Instance.playerCurrentCoins);
+		PlayerPrefs.SetInt("PlayerCurrentCoins",DataHolder.Instance.playerCurrentCoins);
 	}
 	
 	/// <summary>
