@@ -169,22 +169,22 @@ public class AudioController : MonoBehaviour
             return;
         }
 
-        AudioClip[] voClk = null;
+        AudioClip[] voiceOverClips = null;
         if(voIdx == 0)
         {
-            voClk = this.positiveVoiceOver;
+            voiceOverClips = this.positiveVoiceOver;
         }
         else if(voIdx == 1)
         {
-            voClk = this.negativeVoiceOver;
+            voiceOverClips = this.negativeVoiceOver;
         }
         else
         {
-            voClk = this.randomVoiceOver;
+            voiceOverClips = this.randomVoiceOver;
         }
 
         voiceOverSource.GetComponent<AudioSource>().Stop();
-        voiceOverSource.GetComponent<AudioSource>().clip = voClk[idx];
+        voiceOverSource.GetComponent<AudioSource>().clip = voiceOverClips[idx];
         voiceOverSource.GetComponent<AudioSource>().Play();
     }
 

@@ -953,15 +953,15 @@ public class GameController : MonoBehaviour {
 			if(signalPosOnly > 0)
 				print ("supposed new movement: " + signalPosOnly);
 			
-			float absZ = maxCharFallSpeed* Time.deltaTime;
-			if(absZ > 0)
-				absZ *= -1f;
+			float fallStep = maxCharFallSpeed* Time.deltaTime;
+			if(fallStep > 0)
+				fallStep *= -1f;
 			
 			
 			if(isFallingDead)
 			{
 				if(charController.transform.localPosition.y > -11000f)
-					charController.Move(new Vector3(0f, absZ, 0f));
+					charController.Move(new Vector3(0f, fallStep, 0f));
 			}
 			else //char hit obstacle, then the char falls till the fall camera thang then it dies
 			{
@@ -2147,11 +2147,11 @@ public class GameController : MonoBehaviour {
 		coinRewardNotification.SetActive(false);
 	}
 	
-	public void GenerateMysteryBox(CourseInfo objSccript)
+	public void GenerateMysteryBox(CourseInfo course)
 	{
-		if(objSccript.mysteryBox != null)
+		if(course.mysteryBox != null)
 		{
-			objSccript.mysteryBox.SetActive(false);
+			course.mysteryBox.SetActive(false);
 			
 			int rand = Random.Range(0,4);
 			if(isDoneGeneratingMysteryBox == false)
@@ -2160,7 +2160,7 @@ public class GameController : MonoBehaviour {
 				{
 					if(runScore >= requiredDis)
 					{
-						objSccript.mysteryBox.SetActive(true);
+						course.mysteryBox.SetActive(true);
 						isDoneGeneratingMysteryBox = true;
 					}
 				}

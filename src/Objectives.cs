@@ -151,16 +151,16 @@ public class Objectives : MonoBehaviour {
 
 			// The description holds placeholder tokens; each token block below replaces its token
 			// with the goal count and fills the matching UI for the current game state.
-			String tempData = DataHolder.Instance.gameObjectives.gameObjectivesArr[i].goalDescription;
+			string description = DataHolder.Instance.gameObjectives.gameObjectivesArr[i].goalDescription;
 			
 			//Distance
 			if(Application.loadedLevelName == "GroundRunner")
 			{	
 		
-				if(tempData.Contains("[dis]"))
+				if(description.Contains("[dis]"))
 				{
 					// Example: "Run [dis] m" with totalGoalCount 500 becomes "Run 500 m".
-					string distanceString= tempData.Replace("[dis]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
+					string distanceString= description.Replace("[dis]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
 					if(gamecontroller.currentState == GameController.GameStates.GAME)
 					{		
 						// The isDone flags come from NotificationText and are never reset in this
@@ -223,9 +223,9 @@ public class Objectives : MonoBehaviour {
 				}
 				
 				//Jumps
-				if(tempData.Contains("[jump]"))
+				if(description.Contains("[jump]"))
 				{
-					string jumpString = tempData.Replace("[jump]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
+					string jumpString = description.Replace("[jump]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
 					if(gamecontroller.currentState == GameController.GameStates.GAME)
 					{
 						if(isDonetempJump && showIdx == i)
@@ -279,9 +279,9 @@ public class Objectives : MonoBehaviour {
 				}
 
 				//Coins
-				if(tempData.Contains("[coin]"))
+				if(description.Contains("[coin]"))
 				{
-					string coinString = tempData.Replace("[coin]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
+					string coinString = description.Replace("[coin]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
 					if(gamecontroller.currentState == GameController.GameStates.GAME)
 					{
 						if(isDonetempCoins && showIdx == i)
@@ -335,11 +335,11 @@ public class Objectives : MonoBehaviour {
 				}
 
 				//Boost
-				if(tempData.Contains("[boost]") && tempData.Contains("[val]"))
+				if(description.Contains("[boost]") && description.Contains("[val]"))
 				{
 					// [val] is replaced before [boost], so the obstacle name is inserted into text
 					// that already holds the count.
-					string tempVal=tempData.Replace("[val]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
+					string tempVal=description.Replace("[val]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
 					string boostString= tempVal.Replace("[boost]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].obstacleName);
 
 					if(gamecontroller.currentState == GameController.GameStates.GAME)
@@ -394,9 +394,9 @@ public class Objectives : MonoBehaviour {
 				}
 
 				//Shield
-				if(tempData.Contains("[shield]") && tempData.Contains("[val]"))
+				if(description.Contains("[shield]") && description.Contains("[val]"))
 				{
-					string tempVal=tempData.Replace("[val]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
+					string tempVal=description.Replace("[val]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
 					string shieldString =tempVal.Replace("[shield]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].obstacleName);
 					if(gamecontroller.currentState == GameController.GameStates.GAME)
 					{
@@ -452,16 +452,16 @@ public class Objectives : MonoBehaviour {
 		
 
 				//Hazards
-				if(tempData.Contains("[numval]") && tempData.Contains("[obstacle]"))
+				if(description.Contains("[numval]") && description.Contains("[obstacle]"))
 				{
-					string tempVal=tempData.Replace("[numval]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
-					string Hazard =tempVal.Replace("[obstacle]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].obstacleName);
+					string tempVal=description.Replace("[numval]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
+					string obstacleString =tempVal.Replace("[obstacle]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].obstacleName);
 					if(gamecontroller.currentState == GameController.GameStates.GAME)
 					{
 						if(isDoneTempHazardsList && showIdx == i)
 						{
 							inGameNotification.SetActive(true);
-							inGameNotificationText.text = Hazard;
+							inGameNotificationText.text = obstacleString;
 
 							// play voice over
 							int index = UnityEngine.Random.Range(AudioConstants.POSITIVE_START, AudioConstants.POSITIVE_END+1);
@@ -473,7 +473,7 @@ public class Objectives : MonoBehaviour {
 					}
 					if(gamecontroller.currentState == GameController.GameStates.PAUSE)
 					{
-						ObjectivesLabelPauseRun[i].text = Hazard;
+						ObjectivesLabelPauseRun[i].text = obstacleString;
 						int idx = DataHolder.Instance.gameObjectives.gameObjectivesArr[i].obstacleIndex;
 						// At pause, progress is the stored total for this obstacle plus what the
 						// current run added, e.g. 3 stored + 2 this run = 5.
@@ -484,7 +484,7 @@ public class Objectives : MonoBehaviour {
 					}
 					if(gamecontroller.currentState == GameController.GameStates.START)
 					{
-						ObjectivesLabelStart[i].text = Hazard;
+						ObjectivesLabelStart[i].text = obstacleString;
 						// Start and end use hazardCounter[i] to pick the obstacle, whereas pause
 						// uses the objective's obstacleIndex.
 						accForLevel[i] = DataHolder.Instance.accHazardsList[DataHolder.Instance.hazardCounter[i]];
@@ -496,7 +496,7 @@ public class Objectives : MonoBehaviour {
 					{
 						if(gamecontroller.didChangeLevel)
 						{
-							ObjectivesLabelEndRun[i].text = Hazard;
+							ObjectivesLabelEndRun[i].text = obstacleString;
 							accForLevel[i] = DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount;
 							totalGoalCount[i] = DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount;
 							sliderValueAtEndGame[i].value = accForLevel[i]/totalGoalCount[i];
@@ -504,7 +504,7 @@ public class Objectives : MonoBehaviour {
 						}
 						else
 						{
-							ObjectivesLabelEndRun[i].text = Hazard;
+							ObjectivesLabelEndRun[i].text = obstacleString;
 							accForLevel[i] = DataHolder.Instance.accHazardsList[DataHolder.Instance.hazardCounter[i]];
 							totalGoalCount[i] = DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount;
 							sliderValueAtEndGame[i].value = accForLevel[i]/totalGoalCount[i];
@@ -515,9 +515,9 @@ public class Objectives : MonoBehaviour {
 
 
 				//Hazards
-				if(tempData.Contains("[obs]"))
+				if(description.Contains("[obs]"))
 				{
-					string hazardString = tempData.Replace("[obs]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
+					string hazardString = description.Replace("[obs]", DataHolder.Instance.gameObjectives.gameObjectivesArr[i].totalGoalCount.ToString());
 					if(gamecontroller.currentState == GameController.GameStates.GAME)
 					{
 						if(isDonetempHazards && showIdx == i)
