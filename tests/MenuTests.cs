@@ -1,4 +1,4 @@
-// Jobs 1-13: boot, main menu, registration, subscription, promo codes, store, play, debug, quit, error paths.
+// The main menu: boot, registration, subscription, promo codes, store, play, debug, quit, error paths.
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -42,14 +42,14 @@ public class MenuTests : Play
 	void Hides(params string[] s) { string show = Show(); foreach(string x in s) Assert.DoesNotContain(x, show); }
 
 	[Fact]
-	public void Job01_Boot()
+	public void Boot()
 	{
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.Equal(new[] { "setAppsFlyerKey YOUR_APPSFLYER_DEV_KEY_HERE", "loadConversionData AppsFlyerTrackerCallbacks" }, AppsFlyer.log);
 	}
 
 	[Fact]
-	public void Job02_MenuLoad()
+	public void MenuLoad()
 	{
 		PlayerPrefs.DeleteAll();
 		Launch("PlayerCurrentLevel", 2, "AccScoreForLevel", 500, "SFXVolume", 0.4f, "BGMVolume", 0.3f);
@@ -66,7 +66,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void Job03_Registration()
+	public void Registration()
 	{
 		Submit();
 		Hides("RegistrationPanel");
@@ -87,7 +87,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void Job04_CodeVerification()
+	public void CodeVerification()
 	{
 		Reg();
 		Assert.Equal(1, PlayerPrefs.GetInt("SuccessfullyRegistered"));
@@ -136,7 +136,7 @@ public class MenuTests : Play
 	[Theory]
 	[InlineData("Started")]
 	[InlineData("Subscribed")]
-	public void Job05_SubscriptionCheck(string status)
+	public void SubscriptionCheck(string status)
 	{
 		Server.SubscriptionStatus = status;
 		Server.Accounts[N] = new() { gems = 7, coins = 900 };
@@ -160,7 +160,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void Job06_PromoCode()
+	public void PromoCode()
 	{
 		Reg();
 		Do("type PromoCodeInput PROMO100");
@@ -203,7 +203,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void Job07_HowToPlay()
+	public void HowToPlay()
 	{
 		Reg();
 		Press("ShowTutorialPanel");
@@ -231,7 +231,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void Job08_SoundSettings()
+	public void SoundSettings()
 	{
 		var ac = AudioController.Instance;
 		Press("OnSFXButtonPress", "OnBGMButtonPress");
@@ -247,7 +247,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void Job09_Store()
+	public void Store_BuyGem()
 	{
 		Registered("PlayerCurrentCoins", 2000);
 		var account = Server.Accounts[N];
@@ -318,7 +318,7 @@ public class MenuTests : Play
 	[Theory]
 	[InlineData(true, "vo_positive2")]
 	[InlineData(false, "vo_positive0")]	// sound effects saved off: the wait is the scene's own voice-over clip
-	public void Job10_Play(bool sfx, string clip)
+	public void PlayButton_VoiceOverThenRun(bool sfx, string clip)
 	{
 		if(sfx) Reg(); else Registered("SFXSetting", 0);
 		Press("fnPlayGame");
@@ -332,7 +332,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void Job11_DebugButtons()
+	public void DebugButtons()
 	{
 		Press("fnCoinToGemXXXX", "AddGem", "AddBoost", "AddShield", "RaiseLevel", "RaiseLevel");
 		Do("key W");
@@ -367,7 +367,7 @@ public class MenuTests : Play
 	}
 
 	[Fact]
-	public void Job12_QuitModal()
+	public void QuitModal()
 	{
 		Hides("QuitModal");
 		Do("key Escape");
@@ -384,7 +384,7 @@ public class MenuTests : Play
 	[InlineData("stopped", "Server Maintenance: Server not responding. Please try again later.(")]
 	[InlineData("device-2", "Attention: Another device is using your mobile number to connect. Press okay to gain control of your game session")]
 	[InlineData("timeout", "Session Timeout: Please check your internet connection or try again later.")]
-	public void Job13_ErrorDialogs(string cause, string dialog)
+	public void ErrorDialogs(string cause, string dialog)
 	{
 		Reg();
 		Wait(0.1f);	// a frame without loading: the session timer starts again

@@ -46,7 +46,7 @@ public class PartsTests : Play
 	}
 
 	[Fact]
-	public void Job26_AudioController()
+	public void AudioController_OneInstance_SfxAndMusicVolumes()
 	{
 		var ac = AudioController.Instance;
 		Engine.LoadScene("Empty");
@@ -69,7 +69,7 @@ public class PartsTests : Play
 	}
 
 	[Fact]
-	public void Job27_ObstacleAudio()
+	public void ObstacleAudio()
 	{
 		MenuReady();
 		Do("slider SFXVolume 0.5");
@@ -88,7 +88,7 @@ public class PartsTests : Play
 	}
 
 	[Fact]
-	public void Job28_ObjectivesScreen()
+	public void ObjectivesScreen()
 	{
 		Boot("AccScoreForLevel", 160, "AccJumpsForLevel", 4);
 		ToRun();
@@ -120,7 +120,7 @@ public class PartsTests : Play
 	}
 
 	[Fact]
-	public void Job29_TransitionBoss()
+	public void TransitionBoss_SafeMarkerAndBoulder()
 	{
 		ToRun();
 		Place(Scenes.safeMarkerCourse.GetComponent<CourseInfo>(), 0f);
@@ -134,7 +134,7 @@ public class PartsTests : Play
 	}
 
 	[Fact]
-	public void Job30_MysteryBoxAnim()
+	public void MysteryBoxAnim()
 	{
 		ToRun();
 		var box = Place(Run.easyPlatforms[0], -1500f).GetComponentsInChildren<MysteryBoxAnimController>()[0];
@@ -149,7 +149,7 @@ public class PartsTests : Play
 	}
 
 	[Fact]
-	public void Job31_UIViewport()
+	public void UIViewport_CameraRect()
 	{
 		Register();
 		Do("press MainMenuController ShowTutorialPanel");

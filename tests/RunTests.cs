@@ -1,4 +1,4 @@
-// The run scene ("GroundRunner", "Tweaker"): jobs 14 to 25 and the rules they rest on.
+// The run scene ("GroundRunner", "Tweaker") and the rules it rests on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,7 +46,7 @@ public class RunTests : Play
 	}
 
 	[Fact]
-	public void Job14_SceneStart()
+	public void SceneStart()
 	{
 		Data.boostsCount = 100; Data.shieldsCount = 7; Data.playerLocalHighscore = 321; Data.showTutorial = false;
 		Do("press MainMenuController OnSFXButtonPress", "press MainMenuController LoadGame");
@@ -81,7 +81,7 @@ public class RunTests : Play
 	}
 
 	[Fact]
-	public void Job15_Tutorial()
+	public void Tutorial()
 	{
 		ToRun(true);
 		Assert.Equal("Tap to jump!", L("TutorialText"));
@@ -98,7 +98,7 @@ public class RunTests : Play
 	}
 
 	[Fact]
-	public void Job16_StartRun()
+	public void StartRun()
 	{
 		Data.playerCurrentLevel = 4;
 		ToRun();
@@ -175,7 +175,7 @@ public class RunTests : Play
 	}
 
 	[Fact]
-	public void Job17_Running()
+	public void Running()
 	{
 		ToRun();
 		float bg = GameObject.Find("BGFarPiece0").transform.localPosition.x;
@@ -231,7 +231,7 @@ public class RunTests : Play
 	}
 
 	[Fact]
-	public void Job18_JumpLandDeathPickups()
+	public void JumpLandDeathPickups()
 	{
 		Go(1);
 		Do("tap");
@@ -285,7 +285,7 @@ public class RunTests : Play
 	}
 
 	[Fact]
-	public void Job19_BoostAndShield()
+	public void BoostAndShield()
 	{
 		Data.boostsCount = Data.shieldsCount = 2;
 		Go(0);
@@ -342,7 +342,7 @@ public class RunTests : Play
 	}
 
 	[Fact]
-	public void Job20_Pause()
+	public void Pause()
 	{
 		Go(0);
 		Do("tap");
@@ -371,7 +371,7 @@ public class RunTests : Play
 	}
 
 	[Fact]
-	public void Job21_InRunNotice()
+	public void InRunNotice()
 	{
 		Data.accJumpsForLevel = 9;
 		Go(0);
@@ -383,7 +383,7 @@ public class RunTests : Play
 	}
 
 	[Fact]
-	public void Job22_EndOfRun()
+	public void EndOfRun()
 	{
 		Register(Num);
 		Server.Accounts[Num].gems = 5; Data.playerCurrentGems = 5;
@@ -488,7 +488,7 @@ public class RunTests : Play
 	}
 
 	[Fact]
-	public void Job23_MysteryBox()
+	public void MysteryBox()
 	{
 		BoxRun(Num, "0");
 		Won();
@@ -533,7 +533,7 @@ public class RunTests : Play
 	}
 
 	[Fact]
-	public void Job24_RunAgainStoreSoundReturn()
+	public void RunAgainStoreSoundReturn()
 	{
 		Go(0); Die();
 		Do("press Controller EndLevel");
@@ -557,7 +557,7 @@ public class RunTests : Play
 	}
 
 	[Fact]
-	public void Job25_Tweaker()
+	public void Tweaker()
 	{
 		PlayerPrefs.SetFloat("JumpDeceleration", 1f);
 		Data.playerCurrentCoins = 7;
