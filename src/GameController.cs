@@ -344,7 +344,7 @@ public class GameController : MonoBehaviour {
 	private StoreController storeControllerScript;
 	private GameObject loadingTriviaprefab;
 
-	private int tempDistance;
+	private int bestDistanceAtStart;
 
 	public CourseInfo gapCi;
 	private float charLeftPoint;
@@ -433,7 +433,7 @@ public class GameController : MonoBehaviour {
 		useBoostButton.SetActive(false);
 		boostArrow.SetActive(false);
 		shieldArrow.SetActive(false);
-		tempDistance = DataHolder.Instance.playerLocalHighscore;
+		bestDistanceAtStart = DataHolder.Instance.playerLocalHighscore;
 		
 
 		if(Application.platform == RuntimePlatform.Android)
@@ -1369,7 +1369,7 @@ public class GameController : MonoBehaviour {
 					objectivesManager.SetRunStatsScreen();
 					
 					
-					if(DataHolder.Instance.playerLocalHighscore > tempDistance)
+					if(DataHolder.Instance.playerLocalHighscore > bestDistanceAtStart)
 					{
 						medal.SetActive(true);
 					}
@@ -1436,7 +1436,7 @@ public class GameController : MonoBehaviour {
 		
 		DataHolder.Instance.UpdateEndGameValues();
 		
-		if(DataHolder.Instance.playerLocalHighscore > tempDistance)
+		if(DataHolder.Instance.playerLocalHighscore > bestDistanceAtStart)
 			{
 				medal.SetActive(true);
 			}
